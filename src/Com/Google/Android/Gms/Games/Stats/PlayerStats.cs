@@ -1,0 +1,29 @@
+namespace Com.Google.Android.Gms.Games.Stats
+{
+	/// <summary>
+	/// Read-only player statistics from Google Play Games; probabilities and percentiles are
+	/// returned as floats.
+	/// </summary>
+	public interface PlayerStats
+	{
+		float getAverageSessionLength();
+		
+		float getChurnProbability();
+		
+		int getDaysSinceLastPlayed();
+		
+		int getNumberOfPurchases();
+		
+		int getNumberOfSessions();
+		
+		float getSessionPercentile();
+		
+		float getSpendPercentile();
+		
+		float getSpendProbability();
+		
+		float getHighSpenderProbability();
+		
+		float getTotalSpendNext28Days();
+	}
+}

@@ -1,0 +1,61 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+public class ItemSwitch : MonoBehaviour
+{
+    public GameObject[] items;
+
+    Coroutine _currCoroutine;
+
+    /// <summary>
+    /// Activates only the item at idx; an idx outside the array deactivates every item.
+    /// </summary>
+    void SwitchToIndex(int idx)
+    {
+        for (int i = 0; i < items.Length; i++)
+        {
+            items[i].SetActive(i == idx);
+        }
+    }
+
+    public void SwitchItemImmediately(int idx)
+    {
+        // Cancels any timed switch so it cannot revert to item 0 later.
+        StopAllCoroutines();
+        SwitchToIndex(idx);
+    }
+
+    public void StartStateForHalfSec(int idx)
+    {
+        // Ignored while a timed switch runs, so calls never queue or restart the timer.
+        if (_currCoroutine == null)
+        {
+            var ar_co = StartCoroutine(StateProcessForHalfSec(idx, 0.5f));
+            _currCoroutine = ar_co;
+        }
+    }
+
+    public void StartStateForOneSec(int idx)
+    {
+        if (_currCoroutine == null)
+        {
+            var ar_co = StartCoroutine(StateProcessForHalfSec(idx, 1));
+            _currCoroutine = ar_co;
+        }
+    }
+
+    /// <summary>
+    /// After sec seconds returns to item 0 and clears the handle so another timed switch can start.
+    /// </summary>
+    IEnumerator StateProcessForHalfSec(int idx, float sec)
+    {
+        SwitchToIndex(idx);
+        WaitForSeconds w = new WaitForSeconds(sec);
+        yield return w;
+        SwitchToIndex(0);
+        _currCoroutine = null;
+    }
+
+}
