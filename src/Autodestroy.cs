@@ -9,9 +9,8 @@ public class Autodestroy : MonoBehaviour
     public bool isDestructWhenNoChild;
     private void Update()
     {
-        // This check ignores isDestructWhenNoChild, so a childless object is destroyed on its
-        // first Update.
-        if (IsNoChild())
+        // With isDestructWhenNoChild set, the object goes once its last child has gone.
+        if (isDestructWhenNoChild && IsNoChild())
         {
             Destroy(this.gameObject);
         }

@@ -73,8 +73,10 @@ public class Tree : MonoBehaviour
         if (_offFruits.Count > 0)
         {
             var ar_idx = Random.Range(0, _offFruits.Count);
+            var ar_f = _offFruits[ar_idx];
             // Activation runs Fruit.OnEnable, which places it at its spawn point and fades it in.
-            _offFruits[ar_idx].gameObject.SetActive(true);
+            ar_f.gameObject.SetActive(true);
+            SwitchFruit(ar_f, AbleState.Enable);
         }
     }
 
