@@ -131,6 +131,7 @@ namespace Host
         static void Ammo()
         {
             var dust = Shot("Dust", "Enemy", 0.45f);
+            dust.GetComponent<Rigidbody2D>().mass = 3;
             var pj = dust.AddComponent<Projectile>();
             pj.heapSprite = new Sprite("DustHeap");
             pj.hitFX = Prefab<GameObject>("VFX/Hit");
@@ -179,7 +180,7 @@ namespace Host
                 launcher.launchPoint = Make("LaunchPoint", go.transform, -0.8f, 0.2f).transform;
                 launcher.projectile = Prefab<GameObject>("Shots/EnemyShot");
                 launcher.autoLaunchCD = shotCD;
-                launcher.xForceRange = new Vector2(-560, -500);
+                launcher.xForceRange = new Vector2(-400, -370);
                 launcher.yForceRange = new Vector2(330, 360);
 
                 var face = Make("Face", go.transform, 0, 0.2f);
@@ -191,8 +192,8 @@ namespace Host
                 Resources.Register("Enemies/" + name, go);
             }
 
-            Enemy("Slime", 10, 4, 2, 0, 4f);
-            Enemy("Bat", 16, 6, 3, 1, 3f);
+            Enemy("Slime", 10, 3, 2, 0, 5f);
+            Enemy("Bat", 12, 4, 3, 1, 5f);
         }
 
         static void Items()

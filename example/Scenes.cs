@@ -169,7 +169,7 @@ namespace Host
             var launcher = Make("Launcher", null, -5.4f, -2.9f).AddComponent<Launcher>();
             launcher.launchPoint = Make("LaunchPoint", launcher.transform).transform;
             launcher.Pattern = Make("Pattern", launcher.transform).AddComponent<SpriteRenderer>();
-            launcher.fullForce = new Vector2(700, 700);
+            launcher.fullForce = new Vector2(1350, 1350);
             launcher.xFactor = AnimationCurve.Linear(0, 0.2f, 1, 1);
             launcher.yFactor = AnimationCurve.Linear(0, 0.3f, 1, 1);
 

@@ -185,6 +185,7 @@ namespace UnityEngine
         internal static Component NewComponent(Type type)
         {
             var c = (Component)Create(type);
+            if (c is Behaviour b) b.InitEnabled();
             InitSerialized(c, 0);
             return c;
         }

@@ -164,6 +164,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A new behaviour is enabled, even one made without running its constructor.</summary>
+        internal void InitEnabled() => m_Enabled = true;
+
         public bool isActiveAndEnabled => m_Enabled && go != null && go.activeInHierarchy;
     }
 

@@ -40,5 +40,32 @@ namespace Game.Tests
         }
 
         protected static PlayerData Data => GlobalManager.pData;
+
+        /// <summary>Starts the game and goes straight into a level with the given weapon.</summary>
+        protected static LevelManager EnterLevel(string weapon = "Broom", bool awake = false, string level = "Level01")
+        {
+            Boot();
+            Data.SelectedWeponName = weapon;
+            if (awake) Data.ownAwakeWeapons.Add(weapon);
+            GlobalManager.instance.currentLevel = level;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
+            EngineLoop.Run(0.1f);
+            return LevelManager.Instance;
+        }
+
+        protected static GameObject Spawn(string prefab, Vector3 at)
+            => UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefab), at, Quaternion.identity);
+
+        /// <summary>Lets a held shot fall freely.</summary>
+        protected static GameObject Drop(string prefab, Vector3 at)
+        {
+            var go = Spawn(prefab, at);
+            var rb = go.GetComponent<Rigidbody2D>();
+            rb.bodyType = RigidbodyType2D.Dynamic;
+            rb.constraints = RigidbodyConstraints2D.None;
+            return go;
+        }
+
+        protected static int Count(string name) => System.Linq.Enumerable.Count(EngineLoop.LiveObjects, o => o.name == name);
     }
 }
