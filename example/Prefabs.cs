@@ -224,6 +224,7 @@ namespace Host
             wp.fog = Make("Fog", root.transform);
             wp.lockIcon = Make("LockIcon", root.transform);
             wp.tick = Make("Tick", root.transform);
+            wp.tick.SetActive(false);
             wp.key = Make("Key", wp.unlockBtn.transform);
             wp.arrow3 = Make("Arrow3", wp.unlockBtn.transform);
             wp.mark = Make("Mark", wp.unlockBtn.transform);

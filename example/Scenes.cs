@@ -119,11 +119,11 @@ namespace Host
             sound.bgmSlider.onValueChanged.AddListener(sound.SetBGMLevel);
             sound.sfxSlider.onValueChanged.AddListener(sound.SetSFXLevel);
             Language(MakeText("LanguageLabel", settings.transform), "English", "Français", "Deutsch");
-            MakeButton("LanguageNext", settings.transform, () => title.AdjustLanguageIdx(1));
-            MakeButton("LanguagePrev", settings.transform, () => title.AdjustLanguageIdx(-1));
             MakeButton("CloseSettingsButton", settings.transform, () => settings.SetActive(false));
             settings.SetActive(false);
             MakeButton("SettingsButton", null, () => settings.SetActive(true));
+            MakeButton("LanguageNext", null, () => title.AdjustLanguageIdx(1));
+            MakeButton("LanguagePrev", null, () => title.AdjustLanguageIdx(-1));
 
             var account = Make("Account");
             MakeButton("SignInButton", account.transform, () => GlobalManager.gpgs.LogIn());

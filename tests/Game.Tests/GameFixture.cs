@@ -42,10 +42,11 @@ namespace Game.Tests
         protected static PlayerData Data => GlobalManager.pData;
 
         /// <summary>Starts the game and goes straight into a level with the given weapon.</summary>
-        protected static LevelManager EnterLevel(string weapon = "Broom", bool awake = false, string level = "Level01")
+        protected static LevelManager EnterLevel(string weapon = "Broom", bool awake = false, string level = "Level01", string ammo = "Dust")
         {
             Boot();
             Data.SelectedWeponName = weapon;
+            Data.SelectedAmmoPatternName = ammo;
             if (awake) Data.ownAwakeWeapons.Add(weapon);
             GlobalManager.instance.currentLevel = level;
             UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
