@@ -112,7 +112,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Store.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetString(string key, string value) => Store[key] = value;
         public static void SetInt(string key, int value) => Store[key] = value;
-        public static bool HasKey(string key) => Store.ContainsKey(key);
         public static void DeleteAll() => Store.Clear();
 
         public static void Save()

@@ -435,13 +435,6 @@ namespace UnityEngine
         /// </summary>
         internal static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
         {
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                CopyFields(so, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
             var srcRoot = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<(Component, Component)>();
@@ -487,7 +480,7 @@ namespace UnityEngine
 
         static bool IsSerializedField(FieldInfo f)
         {
-            if (f.IsStatic || f.IsNotSerialized || f.IsInitOnly) return false;
+            if (f.IsStatic || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) return false;
             if (IsEngineType(f.DeclaringType)) return true;
             return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializableType(f.FieldType);
         }
@@ -498,7 +491,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.Namespace?.StartsWith("System") == true) return false;
-            return t.IsSerializable || (t.IsValueType && IsEngineType(t));
+            return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && IsEngineType(t));
         }
 
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)

@@ -24,7 +24,6 @@ namespace UnityEngine
         public static Touch[] touches => (Touch[])_touches.Clone();
 
         public static bool GetMouseButtonUp(int button) => button == 0 && _touches.Length == 1 && _touches[0].phase == TouchPhase.Ended;
-        public static bool GetMouseButtonDown(int button) => button == 0 && _touches.Length == 1 && _touches[0].phase == TouchPhase.Began;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 

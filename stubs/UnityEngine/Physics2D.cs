@@ -38,11 +38,10 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>();
 
-        internal Vector2 center => (Vector2)transform.position + Vector2.Scale(offset, transform.lossyScale);
+        internal Vector2 center => transform.position;
         internal virtual Vector2 halfSize => Vector2.zero;
         internal virtual float circleRadius => -1;
 
@@ -103,7 +102,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal override Vector2 halfSize
         {
             get { var s = transform.lossyScale; return new Vector2(size.x * Math.Abs(s.x) / 2, size.y * Math.Abs(s.y) / 2); }
@@ -121,8 +120,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -148,7 +145,7 @@ namespace UnityEngine
                 if (t >= 0 && t <= distance && t < bestT)
                 {
                     bestT = t;
-                    best = new RaycastHit2D { collider = c, distance = t, point = origin + dir * t };
+                    best = new RaycastHit2D { collider = c };
                 }
             }
             return best;

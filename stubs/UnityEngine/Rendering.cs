@@ -83,7 +83,6 @@ namespace UnityEngine
                 while (ps.bursts.Count <= index) ps.bursts.Add(new Burst());
                 ps.bursts[index] = burst;
             }
-            public Burst GetBurst(int index) => ps.bursts[index];
         }
 
         public struct ShapeModule
@@ -136,9 +135,6 @@ namespace UnityEngine
         List<string> trueBools = new List<string>();
         [NonSerialized] List<(float due, AnimatorEvent e)> pending = new List<(float, AnimatorEvent)>();
 
-        /// <summary>Stand-in only: the last trigger set.</summary>
-        public string lastTrigger;
-
         /// <summary>Stand-in only: the clip that a trigger plays, as the host's animation gives it.</summary>
         public void SetClip(string trigger, params AnimatorEvent[] events)
         {
@@ -149,7 +145,6 @@ namespace UnityEngine
         /// <summary>Moves to the trigger's clip: its events replace those of the clip before.</summary>
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
             var clip = clips.FirstOrDefault(c => c.trigger == name);
             if (clip == null) return;
             pending = clip.events.Select(e => (Time.time + e.time, e)).OrderBy(p => p.Item1).ToList();

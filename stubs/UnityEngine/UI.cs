@@ -38,14 +38,9 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        [SerializeField] Image m_Image;
 
-        /// <summary>The button's own Image unless another is set.</summary>
-        public Image image
-        {
-            get => m_Image ? m_Image : GetComponent<Image>();
-            set => m_Image = value;
-        }
+        /// <summary>The Image on the button's own object.</summary>
+        public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable
@@ -60,17 +55,15 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
         [SerializeField] float m_Value;
-        public float minValue = 0;
-        public float maxValue = 1;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        /// <summary>A change, clamped to the range, raises onValueChanged.</summary>
+        /// <summary>A change, clamped to 0..1, raises onValueChanged.</summary>
         public float value
         {
             get => m_Value;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp01(value);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);

@@ -181,6 +181,8 @@ namespace Game.Tests
             Assert.False(caster.isCasting);
         }
 
+        static float Angle(Transform t) => Vector2.SignedAngle(new Vector2(1, 0), t.right);
+
         [Fact]
         public void TweensFollowTheirCurves()
         {
@@ -191,7 +193,7 @@ namespace Game.Tests
             scale.to = new Vector3(2, 2, 2);
             scale.duration = 1;
             EngineLoop.Run(0.5f);
-            Assert.InRange(rot.transform.localRotation.eulerAngles.z, 40f, 50f);
+            Assert.InRange(Angle(rot.transform), 40f, 50f);
             Assert.InRange(scale.transform.localScale.x, 1.4f, 1.6f);
         }
 
@@ -205,8 +207,8 @@ namespace Game.Tests
             arrow.velocity = new Vector2(0, 5);
             arrow.gameObject.AddComponent<Rotator>().isForwardOrientated2D = true;
             EngineLoop.Run(0.5f);
-            Assert.InRange(spin.transform.localRotation.eulerAngles.z, 28f, 32f);
-            Assert.Equal(90f, arrow.transform.rotation.eulerAngles.z, 1);
+            Assert.InRange(Angle(spin.transform), 28f, 32f);
+            Assert.Equal(90f, Angle(arrow.transform), 1);
         }
 
         [Fact]

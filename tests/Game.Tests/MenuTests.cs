@@ -51,7 +51,7 @@ namespace Game.Tests
             Assert.Contains("\"coinAmt\":12", PlayerPrefs.GetString("PlayerData"));
             Do("click ResetButton");
             Assert.Equal(0, Data.coinAmt);
-            Assert.False(PlayerPrefs.HasKey("PlayerData"));
+            Assert.Equal("", PlayerPrefs.GetString("PlayerData"));
             Do("click LoadButton");
             Assert.Equal(12, Data.coinAmt);
             Assert.Equal("Load cloud data.", GlobalManager.instance.messageTxt.text);
