@@ -108,7 +108,7 @@ namespace Host
             }
 
             Weapon<Broom>("Broom", new[] { -1, -1, -1, -1 }, false);
-            Weapon<Axe>("Axe", new[] { 30, -1, 60, -1 }, true, a => { a.axeThrowCost = 10; a.axeArrayCost = 15; a.axeHitSFX = new AudioClip("AxeHit"); });
+            Weapon<Axe>("Axe", new[] { 10, -1, 20, -1 }, true, a => { a.axeThrowCost = 10; a.axeArrayCost = 15; a.axeHitSFX = new AudioClip("AxeHit"); });
             Weapon<Rake>("Rake", new[] { 50, -1, -1, 5 }, true, r => { r.rakeDownCost = 10; r.rakeHookCost = 15; r.rakeHitSFX = new AudioClip("RakeHit"); });
             Weapon<Stick>("Stick", new[] { -1, 3, -1, 6 }, true, s => { s.stickUpCost = 10; s.stickDownCost = 15; s.hitSFX = new AudioClip("StickHit"); });
         }

@@ -30,7 +30,6 @@ namespace Host
                 while (!Application.isQuitRequested && (line = input.ReadLine()) != null)
                     Commands.Execute(line);
             }
-            PlayerPrefs.Save();
             return 0;
         }
     }

@@ -88,21 +88,23 @@ namespace Game.Tests
         public void WeaponShopUnlocksAwakensAndSelects()
         {
             ToMenu();
-            Data.coinAmt = 100;
+            Data.coinAmt = 25;
             Data.gemAmt = 2;
             var products = Commands.Find("WeaponShop").GetComponent<WeaponDisplay>().products;
             Do("click UnlockButton 1");
             Assert.Contains("Axe", Data.ownWeapons);
-            Assert.Equal(70, Data.coinAmt);
-            Assert.Equal("60", products[1].priceTxt.text);
+            Assert.Equal(15, Data.coinAmt);
+            Assert.Equal("20", products[1].priceTxt.text);
 
-            Do("click UnlockButton 3");
+            Do("click UnlockButton 3", "click UnlockButton 1");
             Assert.DoesNotContain("Stick", Data.ownWeapons);
+            Assert.DoesNotContain("Axe", Data.ownAwakeWeapons);
             Assert.Equal(2, Data.gemAmt);
 
+            Data.coinAmt = 20;
             Do("click UnlockButton 1");
             Assert.Contains("Axe", Data.ownAwakeWeapons);
-            Assert.Equal(10, Data.coinAmt);
+            Assert.Equal(0, Data.coinAmt);
             Assert.False(products[1].unlockBtn.gameObject.activeSelf);
             Assert.True(products[1].tipBtn.activeSelf);
 
