@@ -109,9 +109,10 @@ namespace UnityEngine
             return default;
         }
 
+        /// <summary>Depth first, on active objects only.</summary>
         public T GetComponentInChildren<T>()
         {
-            if (!activeInHierarchy && transform.parent != null) return default;
+            if (!activeInHierarchy) return default;
             var found = GetComponent<T>();
             if (found != null) return found;
             foreach (var child in transform.children)
