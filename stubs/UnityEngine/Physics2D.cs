@@ -182,6 +182,7 @@ namespace UnityEngine
         {
             float dt = Time.fixedDeltaTime;
             var colliders = LiveColliders();
+            var rbOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             var bodies = EngineLoop.LiveObjects.SelectMany(o => o.components.OfType<Rigidbody2D>())
                 .Where(b => !b.destroyed && b.gameObject.activeInHierarchy && b.bodyType == RigidbodyType2D.Dynamic).ToList();
 
@@ -194,10 +195,10 @@ namespace UnityEngine
                 if ((b.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && b.angularVelocity != 0)
                     b.transform.Rotate(new Vector3(0, 0, b.angularVelocity * dt));
 
-                foreach (var own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == b))
+                foreach (var own in colliders.Where(c => !c.isTrigger && rbOf[c] == b))
                     foreach (var solid in colliders)
                     {
-                        var rb = solid.attachedRigidbody;
+                        var rb = rbOf[solid];
                         if (solid.isTrigger || (rb != null && rb.bodyType == RigidbodyType2D.Dynamic) || !own.Overlaps(solid)) continue;
                         Vector2 d = own.center - solid.center;
                         float px = own.extents.x + solid.extents.x - Math.Abs(d.x);
@@ -222,8 +223,10 @@ namespace UnityEngine
                 {
                     var a = colliders[i];
                     var c = colliders[j];
-                    if (!(a.isTrigger || c.isTrigger) || (a.attachedRigidbody == null && c.attachedRigidbody == null)) continue;
-                    if (a.attachedRigidbody != null && a.attachedRigidbody == c.attachedRigidbody) continue;
+                    var ra = rbOf[a];
+                    var rc = rbOf[c];
+                    if (!(a.isTrigger || c.isTrigger) || (ra == null && rc == null)) continue;
+                    if (ra != null && ra == rc) continue;
                     if (a.Overlaps(c)) now.Add((a, c));
                 }
 
