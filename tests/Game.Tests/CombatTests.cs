@@ -8,12 +8,19 @@ namespace Game.Tests
 {
     public class CombatTests : GameTest
     {
+        /// <summary>One enemy of the given code from the level's own spawner, woken and started.</summary>
+        static Enemy SpawnEnemy(LevelManager lm, int code)
+        {
+            lm.spawner.Spawn(1, code);
+            EngineLoop.Step();
+            return lm.spawner.currRoundEnemy[lm.spawner.currRoundEnemy.Count - 1].GetComponent<Enemy>();
+        }
+
         [Fact]
         public void SweptDustFliesHitsAnEnemyAndIsDestroyed()
         {
             var lm = EnterLevel();
-            lm.spawner.Spawn(1, 0);
-            var enemy = lm.spawner.currRoundEnemy[0].GetComponent<Enemy>();
+            var enemy = SpawnEnemy(lm, 0);
             EngineLoop.Run(0.6f);
             Commands.Tap(new Vector2(1400, 700));
             var dust = EngineLoop.LiveObjects.Single(o => o.name == "Dust(Clone)");
@@ -49,9 +56,7 @@ namespace Game.Tests
         public void SummonProjectileLeavesItsMinionAndNoDamage()
         {
             var lm = EnterLevel();
-            lm.spawner.Spawn(1, 0);
-            var enemy = lm.spawner.currRoundEnemy[0].GetComponent<Enemy>();
-            EngineLoop.Step();
+            var enemy = SpawnEnemy(lm, 0);
             var seed = Drop("Ammo/Seed", enemy.transform.position + new Vector3(0, 1.5f, 0));
             EngineLoop.Run(0.5f);
             Assert.False(seed);
@@ -63,9 +68,7 @@ namespace Game.Tests
         public void EnemyKnockBackAndDeathPayTheLevel()
         {
             var lm = EnterLevel();
-            lm.spawner.Spawn(1, 1);
-            var bat = lm.spawner.currRoundEnemy[0].GetComponent<Enemy>();
-            EngineLoop.Step();
+            var bat = SpawnEnemy(lm, 1);
             bat.KnockBack(1, 2, true);
             Assert.Equal(new Vector2(1, 2), bat.GetComponent<Rigidbody2D>().velocity);
             bat.KnockBack(1, 1, false);
@@ -99,10 +102,9 @@ namespace Game.Tests
         {
             var lm = EnterLevel(weapon, awake);
             lm.player.currMP = 100;
-            lm.spawner.Spawn(1, 1);
-            lm.spawner.currRoundEnemy[0].GetComponent<Launcher>().autoLaunchCD = 0;
-            EngineLoop.Step();
-            return (lm, lm.spawner.currRoundEnemy[0].GetComponent<Enemy>());
+            var enemy = SpawnEnemy(lm, 1);
+            enemy.GetComponent<Launcher>().autoLaunchCD = 0;
+            return (lm, enemy);
         }
 
         [Fact]
