@@ -50,7 +50,11 @@ public class GlobalManager : MonoBehaviour
         if (instance == null)
             instance = this;
         else if (instance != this)
+        {
+            // A duplicate goes before it registers or replaces anything the first one holds.
             Destroy(gameObject);
+            return;
+        }
 
         DontDestroyOnLoad(gameObject);
 
@@ -137,7 +141,8 @@ public class GlobalManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Alpha moves by deltaTime/duration each frame. At 60 fps, 0.8 s takes about 48 frames.
+    /// Alpha moves by deltaTime/duration each frame and ends exactly at 1 or 0. At 60 fps, 0.8 s
+    /// takes about 48 frames.
     /// raycastTarget always ends false, even when isRaycastBlock was false.
     /// </summary>
     IEnumerator FadeProcess(Graphic graphic, float duration = .8f, float delay = 0f, int dir = +1, bool isRaycastBlock = true)
@@ -163,6 +168,11 @@ public class GlobalManager : MonoBehaviour
             yield return 0;
         }
 
+        c.a = dir == 1 ? 1 : 0;
+        if (graphic != null)
+        {
+            graphic.color = c;
+        }
         graphic.raycastTarget = false;
     }
 }

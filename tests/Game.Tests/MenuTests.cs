@@ -43,6 +43,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASecondLaunchSceneLeavesTheFirstGlobalInCharge()
+        {
+            ToMenu();
+            SceneManager.LoadScene("Launch");
+            EngineLoop.Run(1);
+            Assert.True(GlobalManager.gpgs);
+            var log = new StringWriter();
+            var stdout = Console.Out;
+            Console.SetOut(log);
+            try { SceneManager.LoadScene("MainMenu"); EngineLoop.Run(1); }
+            finally { Console.SetOut(stdout); }
+            Assert.DoesNotContain("Error", log.ToString());
+        }
+
+        [Fact]
         public void AccountButtonsSaveResetAndLoad()
         {
             ToMenu();
