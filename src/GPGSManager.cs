@@ -24,7 +24,11 @@ public class GPGSManager : MonoBehaviour
         GPGSInitial();
         _waitingForAuth = true;
         GlobalManager.instance.NoticeMessage("Loging...");
-        LogIn();
+        // LogIn does nothing when already signed in, so the save is loaded here instead.
+        if (IsLogIn())
+            LoadData();
+        else
+            LogIn();
     }
 
     public void GPGSInitial()
@@ -241,6 +245,12 @@ public class GPGSManager : MonoBehaviour
         }
         else
         {
+            // As when the open fails: the local save is loaded and the start canvas shown.
+            GlobalManager.instance.SLM.LoadLocal();
+            if (startGameCanves != null)
+            {
+                startGameCanves.SetActive(true);
+            }
         }
     }
 

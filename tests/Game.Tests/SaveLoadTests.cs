@@ -63,6 +63,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFailedCloudReadFallsBackToTheLocalSaveAndShowsStart()
+        {
+            Program.Boot();
+            SeedLocal(0, 6);
+            GlobalManager.gpgs.OnSavedGameDataRead(SavedGameRequestStatus.InternalError, null);
+            Assert.Equal(6, Data.coinAmt);
+            Assert.True(StartShown);
+        }
+
+        [Fact]
         public void SaveCommitsToTheCloudWithALocalCopyAndOnlyLocallyOnceSignedOut()
         {
             Boot();
