@@ -1,12 +1,14 @@
 using UnityEngine;
 using UnityEngine.Events;
 
+[DefaultExecutionOrder(-1)]
 public class LevelManager : MonoBehaviour {
 
     #region ManageInitializes
     public static LevelManager Instance;
     /// <summary>
-    /// Set in Awake so other scripts can use it from their Start; the last instance to wake wins.
+    /// Set in Awake, which runs before the other scripts' Awake, so they can use it from their
+    /// Awake or Start; the last instance to wake wins.
     /// </summary>
     private void Awake()
     {

@@ -356,7 +356,7 @@ public class SwipeManager : MonoBehaviour
     private void Start()
     {
         //Init
-        for (int i = 0; i > 2; i++)
+        for (int i = 0; i < 2; i++)
         {
             fData[i].ResetSwipeData();
         }
@@ -406,14 +406,15 @@ public class SwipeManager : MonoBehaviour
                             // resolution.
                             fData[i].endPosRatio = Input.touches[i].position / new Vector2(Screen.width, Screen.height);
                             // Any release without finger 0 having moved counts as a tap;
-                            // two-finger end distance is only taken when a move happened.
+                            // two-finger end distance is only taken when a move happened, from
+                            // both fingers' positions in this frame, as the other may lift later.
                             if (fData[0].shiftVector == Vector2.zero)
                             {
                                 OnClickCMD.Invoke();
                             }
                             else if (maxTouchInACommend == 2)
                             {
-                                endTwoFingerDistance = (fData[0].endPosition - fData[1].endPosition).magnitude;
+                                endTwoFingerDistance = (Input.touches[0].position - Input.touches[1].position).magnitude;
                             }
                             break;
 

@@ -35,8 +35,9 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build) => sceneBuilders[name] = build;
 
         /// <summary>
-        /// Runs build with life-cycle calls held back; then each object it made wakes (Awake,
-        /// OnEnable) in creation order, unless it was registered as an asset.
+        /// Runs build with life-cycle calls held back; then each script on the objects it made wakes
+        /// (Awake, OnEnable) by DefaultExecutionOrder, then in creation order, unless it was
+        /// registered as an asset.
         /// </summary>
         public static void Build(Action build)
         {
@@ -45,8 +46,8 @@ namespace UnityEngine
             var made = building;
             try { build(); }
             finally { building = outer; }
-            foreach (var go in made)
-                if (!go.destroyed && !go.isAsset && go.activeInHierarchy) WakeObject(go, false);
+            foreach (var c in made.SelectMany(go => go.components).OrderBy(c => c.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0).ToList())
+                if (!c.go.destroyed && !c.go.isAsset && c.go.activeInHierarchy) WakeComponent(c);
         }
 
         /// <summary>Makes a hierarchy a prefab: it gets no life-cycle calls, physics or unloading.</summary>

@@ -45,6 +45,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLevelManagerWakesFirstWhereverItStandsInTheScene()
+        {
+            Boot();
+            GlobalManager.instance.currentLevel = "Level02";
+            LevelManager lm = null;
+            EngineLoop.Build(() =>
+            {
+                new GameObject("EnemySpawner").AddComponent<EnemySpawner>();
+                lm = new GameObject("LevelManager").AddComponent<LevelManager>();
+            });
+            Assert.Equal(4, lm.maxWave);
+        }
+
+        [Fact]
         public void ALossCreditsCoinsButNoCrystals()
         {
             var lm = EnterLevel();
@@ -94,7 +108,16 @@ namespace Game.Tests
             Commands.Swipe(Enumerable.Range(0, 12).Select(i => Arc(150, -30 * i)).ToArray());
             Commands.Swipe2(new Vector2(800, 400), new Vector2(800, 800), new Vector2(1000, 400), new Vector2(1000, 800));
             Commands.Swipe2(new Vector2(600, 500), new Vector2(850, 500), new Vector2(1300, 500), new Vector2(1050, 500));
-            Assert.Equal(new[] { "Click", "Liner Right", "Curve UR", "Ring Positive", "Same Up", "Reverse Srink" }, got);
+
+            // The same pinch with the fingers lifting in different frames.
+            Touch T(int id, float x, float dx, TouchPhase phase) => new Touch { fingerId = id, position = new Vector2(x, 500), deltaPosition = new Vector2(dx, 0), phase = phase };
+            void Frame(params Touch[] touches) { Input.SetTouches(touches); EngineLoop.Step(); }
+            Frame(T(0, 600, 0, TouchPhase.Began), T(1, 1300, 0, TouchPhase.Began));
+            for (int x = 40; x <= 240; x += 40) Frame(T(0, 600 + x, 40, TouchPhase.Moved), T(1, 1300 - x, -40, TouchPhase.Moved));
+            Frame(T(0, 840, 0, TouchPhase.Ended), T(1, 1060, 0, TouchPhase.Stationary));
+            Frame(T(1, 1060, 0, TouchPhase.Ended));
+            Frame();
+            Assert.Equal(new[] { "Click", "Liner Right", "Curve UR", "Ring Positive", "Same Up", "Reverse Srink", "Reverse Srink" }, got);
         }
 
         [Fact]
@@ -114,6 +137,9 @@ namespace Game.Tests
             Assert.False(fruit.activeSelf);
             Assert.Equal(lm.tree.fruitField, fruit.transform.parent);
             Assert.Contains(GlobalManager.instance.SFXSource.played, c => c.name == "FruitClick");
+
+            EngineLoop.Run(9f);
+            Assert.Equal(3, EngineLoop.LiveObjects.Count(o => o.activeInHierarchy && o.GetComponent<Fruit>() != null));
         }
 
         [Fact]
