@@ -74,7 +74,7 @@ public class FadeOut : MonoBehaviour
             yield return 0;
         }
 
-        if (destoryWhenAlpha0 || graphic.color.a == 0)
+        if (destoryWhenAlpha0 && graphic.color.a <= 0)
         {
             Destroy(distoryObj);
         }

@@ -11,9 +11,9 @@ public class ItemCreator : MonoBehaviour
 
     void CreateTarget(int idx)
     {
-        // When not world space, position is converted from world into this object's local space
-        // before spawning.
-        var ar_p = isWorldSpace ? position : transform.InverseTransformPoint(position);
+        // When not world space, position is in this object's local space and is converted to world
+        // space before spawning.
+        var ar_p = isWorldSpace ? position : transform.TransformPoint(position);
         Instantiate(targets[idx], ar_p, Quaternion.identity);
     }
 

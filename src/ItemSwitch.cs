@@ -24,6 +24,7 @@ public class ItemSwitch : MonoBehaviour
     {
         // Cancels any timed switch so it cannot revert to item 0 later.
         StopAllCoroutines();
+        _currCoroutine = null;
         SwitchToIndex(idx);
     }
 

@@ -48,7 +48,7 @@ public class LanguageSwitcher : MonoBehaviour
     /// <param name="delta"></param>
     public void AdjustLanguageIdx(int delta = 1)
     {
-        int i = PlayerPrefs.GetInt("SelectedLanguageIndex", 0);
+        int i = PlayerPrefs.GetInt("SelectedLanguageIndex", GlobalManager.dHoder.defaultLanguageIndex);
 
         i += delta;
         // Wraps both ways: with 3 languages, 2+1 gives 0 and 0-1 gives 2.

@@ -28,8 +28,8 @@ public class RotationTween : MonoBehaviour {
     }
 
     /// <summary>
-    /// Eases Euler angles from thisFrom toward thisTo along the curve; progress stays below 1, so
-    /// the final frame uses the curve just before its end.
+    /// Eases Euler angles from thisFrom toward thisTo along the curve, ending at the curve's value
+    /// at 1.
     /// </summary>
     IEnumerator Tween(Vector3 thisFrom, Vector3 thisTo, float thisDuration, float thidDelay)
     {
@@ -46,6 +46,7 @@ public class RotationTween : MonoBehaviour {
             transform.localRotation = Quaternion.Euler(thisFrom + curve.Evaluate(progress) * gap);
             yield return 0;
         }
+        transform.localRotation = Quaternion.Euler(thisFrom + curve.Evaluate(1) * gap);
 
         // Holds for another duration before the coroutine ends.
         yield return w;

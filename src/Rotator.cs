@@ -36,7 +36,7 @@ public class Rotator : MonoBehaviour {
     {
         if (!isAddZTorqueOnStart2D)
         {
-            transform.Rotate(rotateResult);
+            transform.Rotate(rotateResult * Time.deltaTime);
         }
 
         // Skipped when still, keeping the last facing.
@@ -65,9 +65,8 @@ public class Rotator : MonoBehaviour {
         }
         else
         {
-            // Scaled once by the Start frame's deltaTime; Update then applies this same amount
-            // every frame.
-            return new Vector3(ar_x, ar_y, ar_z) * Time.deltaTime;
+            // Degrees per second; Update scales it by each frame's deltaTime.
+            return new Vector3(ar_x, ar_y, ar_z);
         }
     }
 

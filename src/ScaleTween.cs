@@ -34,6 +34,7 @@ public class ScaleTween : MonoBehaviour {
             transform.localScale = thisFrom + curve.Evaluate(progress) * gap;
             yield return 0;
         }
+        transform.localScale = thisFrom + curve.Evaluate(1) * gap;
 
         // Holds for another duration before the coroutine ends.
         yield return w;

@@ -12,11 +12,12 @@ public class SceneFading : MonoBehaviour
 
     private void Update()
     {
-        // Direction 1 lowers alpha by speed per second, clamped to 0..1.
+        // Direction 1 lowers the image's alpha by speed per second, clamped to 0..1.
         if (direction == 1)
         {
-            alpha -= speed * direction * Time.deltaTime;
+            alpha = image.color.a - speed * direction * Time.deltaTime;
             alpha = Mathf.Clamp01(alpha);
+            image.color = new Color(image.color.r, image.color.g, image.color.b, alpha);
         }
         else if (direction == -1)
         {

@@ -113,12 +113,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ItemCreatorSpawnsFromAnAnimationEventAndDestroysItself()
+        public void ItemCreatorSpawnsAtItsLocalPointAndDestroysItself()
         {
             var creator = Add<ItemCreator>();
             creator.targets = new[] { Resources.Load<GameObject>("Items/Sprout") };
-            creator.isWorldSpace = true;
-            creator.position = new Vector3(2, 3, 0);
+            creator.transform.position = new Vector3(1, 1, 0);
+            creator.position = new Vector3(1, 2, 0);
             var animator = creator.gameObject.AddComponent<Animator>();
             animator.SetClip("Pop", new AnimatorEvent(0.1f, "CreateTargetAndDestroySelf", 0));
             animator.SetTrigger("Pop");
@@ -140,6 +140,11 @@ namespace Game.Tests
             Assert.True(sw.items[2].activeSelf);
             EngineLoop.Run(0.6f);
             Assert.Equal(new[] { true, false, false }, System.Array.ConvertAll(sw.items, i => i.activeSelf));
+
+            sw.StartStateForHalfSec(2);
+            sw.SwitchItemImmediately(1);
+            sw.StartStateForOneSec(2);
+            Assert.True(sw.items[2].activeSelf);
         }
 
         [Fact]
@@ -209,6 +214,19 @@ namespace Game.Tests
             EngineLoop.Run(0.5f);
             Assert.InRange(Angle(spin.transform), 28f, 32f);
             Assert.Equal(90f, Angle(arrow.transform), 1);
+            Time.timeScale = 0;
+            EngineLoop.Run(0.5f);
+            Assert.InRange(Angle(spin.transform), 28f, 32f);
+        }
+
+        [Fact]
+        public void SceneFadingClearsItsImage()
+        {
+            var fading = Add<SceneFading>();
+            fading.image = fading.gameObject.AddComponent<Image>();
+            fading.direction = 1;
+            EngineLoop.Run(0.5f);
+            Assert.InRange(fading.image.color.a, 0.55f, 0.65f);
         }
 
         [Fact]
