@@ -246,12 +246,11 @@ namespace UnityEngine
             if (!c.destroyed && (!(c is Behaviour b) || b.enabled) && c.go.activeInHierarchy && enabledSent.Add(c)) Send(c, "OnEnable");
         }
 
-        static void WakeObject(GameObject go, bool recurse)
+        static void WakeObject(GameObject go)
         {
             foreach (var c in go.components.ToArray()) WakeComponent(c);
-            if (recurse)
-                foreach (var child in go.transform.children.ToArray())
-                    if (child.gameObject.activeSelf) WakeObject(child.gameObject, true);
+            foreach (var child in go.transform.children.ToArray())
+                if (child.gameObject.activeSelf) WakeObject(child.gameObject);
         }
 
         static void SleepObject(GameObject go)
@@ -269,7 +268,7 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (before == now || go.isAsset || go.destroyed || IsBuilding(go)) return;
-            if (now) WakeObject(go, true);
+            if (now) WakeObject(go);
             else SleepObject(go);
         }
 
@@ -448,7 +447,7 @@ namespace UnityEngine
                 root.transform.position = position;
                 root.transform.rotation = rotation;
             }
-            if (building == null && root.activeInHierarchy) WakeObject(root, true);
+            if (building == null && root.activeInHierarchy) WakeObject(root);
             return original is GameObject ? root : (Object)map[original];
         }
 
