@@ -20,7 +20,7 @@ public class CloseAppHelper : MonoBehaviour
             if (inactiveToCheckObjs[i].activeSelf)
             {
                 res_isNeedCheck = false;
-            };
+            }
         }
 
         if (res_isNeedCheck)

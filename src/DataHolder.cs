@@ -29,8 +29,7 @@ public class LimitedTemplate : ScriptableObject
                 // code.
                 var amount = ratio * template[waveIdx].enemyAmount;
 
-                var curr = amounts[possiblePair.enemyCode];
-                amounts[possiblePair.enemyCode] = curr + amount;
+                amounts[possiblePair.enemyCode] += amount;
             }
         }
 
@@ -85,7 +84,7 @@ public class DataHolder : ScriptableObject
         for (int levelIdx = 0; levelIdx < LimitedLevelSettings.Length; levelIdx++)
         {
             var limitTemplate = LimitedLevelSettings[levelIdx];
-            var levelLog = $"< Level " + (levelIdx + 1).ToString("00") + " >";
+            var levelLog = "< Level " + (levelIdx + 1).ToString("00") + " >";
             string rateLog = string.Empty;
             bool isQ1 = false;
             bool isQ2 = false;
@@ -108,7 +107,7 @@ public class DataHolder : ScriptableObject
                     inWaveCoinSum += amt * coin;
                 }
 
-                levelLog += $"\n  wave " + (waveIdx + 1).ToString("00") + " --> " + inWaveCoinSum;
+                levelLog += "\n  wave " + (waveIdx + 1).ToString("00") + " --> " + inWaveCoinSum;
 
                 // The total is cumulative, so each Q line shows the coins earned up to that wave,
                 // not within that quarter.

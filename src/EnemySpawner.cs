@@ -69,7 +69,7 @@ public class EnemySpawner : MonoBehaviour
         _dH = (DataHolder)Resources.Load("dataHolder", typeof(DataHolder));
         // Loads Resources/Levels/<currentLevel>, so currentLevel must be set before this Awake
         // runs.
-        _lT = (LimitedTemplate)Resources.Load($"Levels/" + GlobalManager.instance.currentLevel, typeof(LimitedTemplate));
+        _lT = (LimitedTemplate)Resources.Load("Levels/" + GlobalManager.instance.currentLevel, typeof(LimitedTemplate));
         _lM = LevelManager.Instance;
 
         _lM.maxWave = _lT.maxWave;
@@ -83,8 +83,7 @@ public class EnemySpawner : MonoBehaviour
 
     IEnumerator PreWave()
     {
-        var wfs = new WaitForSeconds(preAfterWaveCD);
-        yield return wfs;
+        yield return new WaitForSeconds(preAfterWaveCD);
         StartCoroutine(SpawnInWave());
     }
 
@@ -98,8 +97,7 @@ public class EnemySpawner : MonoBehaviour
             //프리팹 가져다 배치
             Spawn(currWave, waveDatas[currWave-1].finalCode);
             // The interval varies by ±25%: 0.5 s gives 0.375 to 0.625 s.
-            var wfs = new WaitForSeconds(singleSpawnCD * UnityEngine.Random.Range(0.75f, 1.25f));
-            yield return wfs;
+            yield return new WaitForSeconds(singleSpawnCD * UnityEngine.Random.Range(0.75f, 1.25f));
         }
 
         StartCoroutine(AfterWave());
@@ -112,14 +110,12 @@ public class EnemySpawner : MonoBehaviour
         var pos = LevelManager.Instance.spawner.field;
         // Waits until field has no children. Enemies are spawned under field, so each must be
         // destroyed or moved out before the next wave.
-        var wu = new WaitUntil(()=> pos.childCount == 0);
-        yield return wu;
+        yield return new WaitUntil(()=> pos.childCount == 0);
 
         //후속 웨이브가 존재하면, (기존 웨이브 정보 배열의 duedate를 확인하고 스폰)
         if (waveDatas.Length > _lM.wave)
         {
-            var wfs = new WaitForSeconds(preAfterWaveCD);
-            yield return wfs;
+            yield return new WaitForSeconds(preAfterWaveCD);
 
             // StartSpawnProcess waits preAfterWaveCD again in PreWave. The gap between waves is
             // therefore two cooldowns after the field clears.

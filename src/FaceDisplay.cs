@@ -46,8 +46,7 @@ public class FaceDisplay : MonoBehaviour
     IEnumerator StartInjuredState()
     {
         selfSR.sprite = injuredSprite;
-        WaitForSeconds w = new WaitForSeconds(stateDuration);
-        yield return w;
+        yield return new WaitForSeconds(stateDuration);
         selfSR.sprite = commonSprite;
     }
 }

@@ -62,8 +62,7 @@ public class FadeOut : MonoBehaviour
 
     IEnumerator FadeOutProcess()
     {
-        WaitForSeconds _delay = new WaitForSeconds(delay);
-        yield return _delay;
+        yield return new WaitForSeconds(delay);
 
         // Each step is a share of the starting alpha, so the fade takes about duration seconds
         // from any start; e.g. alpha 0.6 over 2 s drops 0.3 per second.

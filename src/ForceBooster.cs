@@ -55,8 +55,7 @@ public class ForceBooster : MonoBehaviour {
         // A Rigidbody2D takes priority; the cast to Vector2 drops z.
         if (selfRB2D)
         {
-            var ar_f = FinalForceValue();
-            selfRB2D.AddForce((Vector2)ar_f);
+            selfRB2D.AddForce((Vector2)FinalForceValue());
         }
         else if (selfRB3D)
         {

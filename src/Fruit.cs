@@ -37,8 +37,7 @@ public class Fruit : MonoBehaviour , IPointerClickHandler
 
     IEnumerator ClickFX()
     {
-        var ar_s = GlobalManager.instance.SFXSource;
-        ar_s.PlayOneShot(clickSFX);
+        GlobalManager.instance.SFXSource.PlayOneShot(clickSFX);
 
         for (float f = 0; f < 0.5f; f += Time.deltaTime)
         {
@@ -77,7 +76,7 @@ public class Fruit : MonoBehaviour , IPointerClickHandler
         {
             if (VFX)
             {
-                GameObject ar_go = Instantiate(VFX, transform.position, Quaternion.identity);
+                Instantiate(VFX, transform.position, Quaternion.identity);
             }
             if (SFX)
             {

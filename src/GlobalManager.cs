@@ -155,8 +155,7 @@ public class GlobalManager : MonoBehaviour
         Color c = graphic.color;
         c.a = dir == 1 ? 0f : 1;
 
-        WaitForSeconds w = new WaitForSeconds(delay);
-        yield return w;
+        yield return new WaitForSeconds(delay);
 
         for (float f = 0f; f < 1; f += Time.deltaTime / duration)
         {

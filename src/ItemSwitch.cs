@@ -33,8 +33,7 @@ public class ItemSwitch : MonoBehaviour
         // Ignored while a timed switch runs, so calls never queue or restart the timer.
         if (_currCoroutine == null)
         {
-            var ar_co = StartCoroutine(StateProcessForHalfSec(idx, 0.5f));
-            _currCoroutine = ar_co;
+            _currCoroutine = StartCoroutine(StateProcessForHalfSec(idx, 0.5f));
         }
     }
 
@@ -42,8 +41,7 @@ public class ItemSwitch : MonoBehaviour
     {
         if (_currCoroutine == null)
         {
-            var ar_co = StartCoroutine(StateProcessForHalfSec(idx, 1));
-            _currCoroutine = ar_co;
+            _currCoroutine = StartCoroutine(StateProcessForHalfSec(idx, 1));
         }
     }
 
@@ -53,8 +51,7 @@ public class ItemSwitch : MonoBehaviour
     IEnumerator StateProcessForHalfSec(int idx, float sec)
     {
         SwitchToIndex(idx);
-        WaitForSeconds w = new WaitForSeconds(sec);
-        yield return w;
+        yield return new WaitForSeconds(sec);
         SwitchToIndex(0);
         _currCoroutine = null;
     }

@@ -119,16 +119,14 @@ public class Launcher : MonoBehaviour
     IEnumerator FireProcess(float secToRelease = 0, Transform ammoParent = null)
     {
         CreateAmmo(ammoParent);
-        WaitForSeconds w = new WaitForSeconds(secToRelease);
-        yield return w;
+        yield return new WaitForSeconds(secToRelease);
         ReleaseAmmo();
     }
 
     IEnumerator AutoLaunch()
     {
         Fire();
-        WaitForSeconds w = new WaitForSeconds(autoLaunchCD);
-        yield return w;
+        yield return new WaitForSeconds(autoLaunchCD);
         // The loop stops once autoLaunchCD is set to zero or below.
         if (autoLaunchCD > 0)
         {

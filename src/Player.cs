@@ -45,7 +45,7 @@ public class Player : Creature
         // If the name is missing, TryGetValue leaves the index at 0, so the first weapon is used;
         // the same holds for ammo below.
         GlobalManager.weaponNameToIdx.TryGetValue(GlobalManager.pData.SelectedWeponName, out idxToPick);
-        Weapon wp = Instantiate(holder.weaponRef[idxToPick], weaponTrans.position, Quaternion.identity, weaponTrans);
+        Instantiate(holder.weaponRef[idxToPick], weaponTrans.position, Quaternion.identity, weaponTrans);
         //换子弹
         launcher = LevelManager.Instance.launcher;
         int ammoidxToPick;

@@ -32,7 +32,7 @@ public class RayCaster : MonoBehaviour
         RaycastHit2D rc = Physics2D.Raycast(transform.position, _dir * _dRange, _dRange,
                                                   LayerMask.GetMask(layerMaskName));
 
-        isCasting = rc ? true : false;
+        isCasting = rc;
         castCollider2D = isCasting ? rc.collider : null;
 
 

@@ -95,8 +95,7 @@ public class ResultDisplay : MonoBehaviour
         // BG fade in
         StartFadeIn(BG);
         // FadeIn ends by setting alpha to exactly 1, so this exact comparison is always reached.
-        WaitUntil wu = new WaitUntil(() => BG.color.a == 1);
-        yield return wu;
+        yield return new WaitUntil(() => BG.color.a == 1);
         // show title
         titleText.gameObject.SetActive(true);
         titleText.text = _isWin ? winTitle : loseTitle;
@@ -187,8 +186,7 @@ public class ResultDisplay : MonoBehaviour
     // break process
     private IEnumerator BreakProcess(float delay = 0)
     {
-        WaitForSeconds w = new WaitForSeconds(delay);
-        yield return w;
+        yield return new WaitForSeconds(delay);
         CrystalBreak();
         yield return wP1;
         StartCoroutine(CoinAreaShiftDown());

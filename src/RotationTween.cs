@@ -33,12 +33,9 @@ public class RotationTween : MonoBehaviour {
     /// </summary>
     IEnumerator Tween(Vector3 thisFrom, Vector3 thisTo, float thisDuration, float thidDelay)
     {
-        WaitForSeconds w = new WaitForSeconds(thisDuration),
-                        d = new WaitForSeconds(thidDelay);
-
         Vector3 gap = thisTo - thisFrom;
 
-        yield return d;
+        yield return new WaitForSeconds(thidDelay);
 
         for (float f = 0; f < thisDuration; f += Time.deltaTime)
         {
@@ -49,7 +46,7 @@ public class RotationTween : MonoBehaviour {
         transform.localRotation = Quaternion.Euler(thisFrom + curve.Evaluate(1) * gap);
 
         // Holds for another duration before the coroutine ends.
-        yield return w;
+        yield return new WaitForSeconds(thisDuration);
     }
 
 }

@@ -27,8 +27,7 @@ public class Rotator : MonoBehaviour {
         // In torque mode rotation comes from physics, so a Rigidbody2D is required.
         if (isAddZTorqueOnStart2D)
         {
-            float ar_f = rotateResult.z;
-            _rb2D.AddTorque(ar_f);
+            _rb2D.AddTorque(rotateResult.z);
         }
     }
 

@@ -37,8 +37,7 @@ public class SaveLoadManager : MonoBehaviour
 
     public void SaveLocal(long timeTicks = 0)
     {
-        string playerDataAddress = JsonUtility.ToJson(GlobalManager.pData);
-        PlayerPrefs.SetString("PlayerData", playerDataAddress);
+        PlayerPrefs.SetString("PlayerData", JsonUtility.ToJson(GlobalManager.pData));
         PlayerPrefs.Save();
     }
 
@@ -52,9 +51,7 @@ public class SaveLoadManager : MonoBehaviour
     public void LoadLocal()
     {
         // With no saved key, the defaults' JSON is loaded instead.
-        string playerDataAddress = PlayerPrefs.GetString("PlayerData", JsonUtility.ToJson(DefaultPD));
-
-        JsonToPlayerData(playerDataAddress, _currentPD);
+        JsonToPlayerData(PlayerPrefs.GetString("PlayerData", JsonUtility.ToJson(DefaultPD)), _currentPD);
     }
 
     public static void JsonToPlayerData(string localJson, PlayerData pd)

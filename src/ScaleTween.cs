@@ -22,8 +22,6 @@ public class ScaleTween : MonoBehaviour {
 
     IEnumerator Tween(Vector3 thisFrom, Vector3 thisTo, float thisDuration)
     {
-        WaitForSeconds w = new WaitForSeconds(thisDuration);
-
         Vector3 gap = thisTo - thisFrom;
 
         for (float f = 0; f < thisDuration; f += Time.deltaTime)
@@ -37,7 +35,7 @@ public class ScaleTween : MonoBehaviour {
         transform.localScale = thisFrom + curve.Evaluate(1) * gap;
 
         // Holds for another duration before the coroutine ends.
-        yield return w;
+        yield return new WaitForSeconds(thisDuration);
     }
 
 }

@@ -27,8 +27,7 @@ public class SceneController : MonoBehaviour
     IEnumerator WaitSecondToScene(float sec, string sceneName)
     {
         Debug.Log("Loading[" + sceneName + "]after" + sec + "seconds.");
-        WaitForSeconds w = new WaitForSeconds(sec);
-        yield return w;
+        yield return new WaitForSeconds(sec);
         GlobalManager.instance.SwitchScene(sceneName);
     }
 

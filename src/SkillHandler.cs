@@ -113,8 +113,7 @@ public class SkillHandler : MonoBehaviour, IOnTriggerEnterReceive2D
         {
             isComboable = true;
         }
-        WaitForSeconds w = new WaitForSeconds(t);
-        yield return w;
+        yield return new WaitForSeconds(t);
         if (isComboable)
         {
             isComboable = false;
@@ -138,8 +137,7 @@ public class SkillHandler : MonoBehaviour, IOnTriggerEnterReceive2D
         {
             hitBox.enabled = true;
         }
-        WaitForSeconds w = new WaitForSeconds(t);
-        yield return w;
+        yield return new WaitForSeconds(t);
         if (hitBox.enabled)
         {
             hitBox.enabled = false;
@@ -157,8 +155,7 @@ public class SkillHandler : MonoBehaviour, IOnTriggerEnterReceive2D
             {
                 //取Enemy类型的对象
                 Collider2D[] results = new Collider2D[10];
-                ContactFilter2D filter;
-                filter = new ContactFilter2D();
+                ContactFilter2D filter = new ContactFilter2D();
                 filter.useLayerMask = true;
                 filter.useTriggers = true;
                 filter.SetLayerMask(LayerMask.GetMask("Enemy"));

@@ -19,8 +19,7 @@ public class SpritesRandom : MonoBehaviour
     {
         // The int overload excludes the upper bound, so any index can come up; an empty array
         // throws.
-        var ar_i = Random.Range(0, samples.Length);
-        return samples[ar_i];
+        return samples[Random.Range(0, samples.Length)];
     }
 
 }
