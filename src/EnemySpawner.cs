@@ -107,10 +107,10 @@ public class EnemySpawner : MonoBehaviour
     {
         //코루틴으로 끝마쳤을 때, 
         //필드에 잔존 객체가 없을 때 이후 과정 실행.
-        var pos = LevelManager.Instance.spawner.field;
+        var spawnerField = LevelManager.Instance.spawner.field;
         // Waits until field has no children. Enemies are spawned under field, so each must be
         // destroyed or moved out before the next wave.
-        yield return new WaitUntil(()=> pos.childCount == 0);
+        yield return new WaitUntil(()=> spawnerField.childCount == 0);
 
         //후속 웨이브가 존재하면, (기존 웨이브 정보 배열의 duedate를 확인하고 스폰)
         if (waveDatas.Length > _lM.wave)

@@ -33,7 +33,7 @@ public class ItemSwitch : MonoBehaviour
         // Ignored while a timed switch runs, so calls never queue or restart the timer.
         if (_currCoroutine == null)
         {
-            _currCoroutine = StartCoroutine(StateProcessForHalfSec(idx, 0.5f));
+            _currCoroutine = StartCoroutine(StateProcessForSec(idx, 0.5f));
         }
     }
 
@@ -41,14 +41,14 @@ public class ItemSwitch : MonoBehaviour
     {
         if (_currCoroutine == null)
         {
-            _currCoroutine = StartCoroutine(StateProcessForHalfSec(idx, 1));
+            _currCoroutine = StartCoroutine(StateProcessForSec(idx, 1));
         }
     }
 
     /// <summary>
     /// After sec seconds returns to item 0 and clears the handle so another timed switch can start.
     /// </summary>
-    IEnumerator StateProcessForHalfSec(int idx, float sec)
+    IEnumerator StateProcessForSec(int idx, float sec)
     {
         SwitchToIndex(idx);
         yield return new WaitForSeconds(sec);

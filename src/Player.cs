@@ -98,9 +98,9 @@ public class Player : Creature
             // effect.
             launcher.Initial(currAP,floatingDamageRatio);
             // The end point of the first swipe sets how strong the force is on each axis.
-            Vector2 yfactor = SwipeManager.inst.fData[0].endPosRatio;
+            Vector2 forceRatio = SwipeManager.inst.fData[0].endPosRatio;
             Vector2 randomOffset = new Vector2(100, 100);
-            launcher.SetForce(yfactor, randomOffset);
+            launcher.SetForce(forceRatio, randomOffset);
             launcher.Fire(.0f);
             gmInstance.SFXSource.PlayOneShot(sweepClip);
 
@@ -118,9 +118,9 @@ public class Player : Creature
             launcher.Initial(currAP, floatingDamageRatio);
             float ayfactor = 0.8f;
             float axfactor = 0.3f;
-            Vector2 a = new Vector2(ayfactor, axfactor);
+            Vector2 forceRatio = new Vector2(ayfactor, axfactor);
             Vector2 randomOffset = new Vector2(100, 100);
-            launcher.SetForce(a, randomOffset);
+            launcher.SetForce(forceRatio, randomOffset);
             launcher.Fire(.0f);
             gmInstance.SFXSource.PlayOneShot(sweepClip);
 

@@ -37,7 +37,7 @@ public class ResultDisplay : MonoBehaviour
     private bool _isWin, _isLockResult;
 
     // wait
-    WaitForSeconds wP1 = new WaitForSeconds(0.1f), wP2 = new WaitForSeconds(0.3f), wP5 = new WaitForSeconds(0.5f), w1 = new WaitForSeconds(1);
+    WaitForSeconds wP1 = new WaitForSeconds(0.1f), wP3 = new WaitForSeconds(0.3f), wP5 = new WaitForSeconds(0.5f), w1 = new WaitForSeconds(1);
 
     private void Start()
     {
@@ -100,7 +100,7 @@ public class ResultDisplay : MonoBehaviour
         titleText.gameObject.SetActive(true);
         titleText.text = _isWin ? winTitle : loseTitle;
         titleText.color = _isWin ? winColor : loseColor;
-        yield return wP2;
+        yield return wP3;
         TitleFX();
         yield return wP5;
         // The coin and crystal animation runs as its own coroutine, and MainStep ends right after
@@ -138,7 +138,7 @@ public class ResultDisplay : MonoBehaviour
         crystalTrans.gameObject.SetActive(true);
         yield return wP5;
         StartNumberIncrease(crystalNumberText, _crystalAmount, 1.5f);
-        yield return wP2;
+        yield return wP3;
         GlobalManager.instance.SFXSource.PlayOneShot(crystalBreakSFX);
         // The crystal breaks only after counting up, showing that crystals are not kept on a loss.
         StartBreakFX();

@@ -48,14 +48,14 @@ public class TechnologyDisplay : MonoBehaviour
                     maxHpCosts = new int[10],
                     fruitCosts = new int[10];
     
-    DataHolder h = null;
+    DataHolder holder = null;
     PlayerData pData = null;
 
     void OnEnable() 
     {
-        if(h == null)
+        if(holder == null)
         {
-            h = GlobalManager.dHoder;
+            holder = GlobalManager.dHoder;
         }
 
         if(pData == null)

@@ -185,19 +185,19 @@ public class WeaponProduct : MonoBehaviour
 
     private void SetPriceMark()
     {
-        int tempNum = 0;
+        int priceIdx = 0;
 
         if(!_isOwn)
         {
             // prices holds four slots: 0 is the coin price and 1 the gem price for unlocking, 2
             // and 3 the same for awakening. A negative coin price switches to the gem slot, and
             // odd indices are always gem prices.
-            tempNum = _weapon.prices[0] >= 0 ? 0 : 1;
+            priceIdx = _weapon.prices[0] >= 0 ? 0 : 1;
             mark.SetActive(true);
         }
         else if(_weapon.isCanAwake && !_isAwake)
         {
-            tempNum = _weapon.prices[2] >= 0 ? 2 : 3;
+            priceIdx = _weapon.prices[2] >= 0 ? 2 : 3;
             mark.SetActive(true);
         }
         else
@@ -207,9 +207,9 @@ public class WeaponProduct : MonoBehaviour
 
         if(mark.activeSelf)
         {
-            currencyImg.sprite = tempNum%2==1 ? gemSprite : coinSprite;
-            priceTxt.color = tempNum%2==1 ? yellow : silver;
-            priceTxt.text = _weapon.prices[tempNum].ToString();
+            currencyImg.sprite = priceIdx%2==1 ? gemSprite : coinSprite;
+            priceTxt.color = priceIdx%2==1 ? yellow : silver;
+            priceTxt.text = _weapon.prices[priceIdx].ToString();
         }
     }
 
@@ -222,11 +222,11 @@ public class WeaponProduct : MonoBehaviour
         {
             for(int i = 0; i < _weapon.commendTips.Length; i ++)
             {
-                Image temp = new GameObject("sample").AddComponent<Image>();
-                temp.sprite = _weapon.commendTips[i];
-                temp.color = yellow;
-                temp.preserveAspect = true;
-                temp.transform.SetParent(tipField.transform);
+                Image tipImage = new GameObject("sample").AddComponent<Image>();
+                tipImage.sprite = _weapon.commendTips[i];
+                tipImage.color = yellow;
+                tipImage.preserveAspect = true;
+                tipImage.transform.SetParent(tipField.transform);
             }
 
             _isTipInited = true;
