@@ -191,9 +191,8 @@ public class SwipeData
     }
 
     /// <summary>
-    /// isGetFirstDegree, startTangentDegree, moveTickCount's companions posChangeTimes, and quarter
-    /// counts aside, this returns the record to its start state; startTangentDegree is overwritten
-    /// on the second move.
+    /// Returns the record to its start state, except isGetFirstDegree, startTangentDegree and
+    /// posChangeTimes; startTangentDegree is overwritten on the second move.
     /// </summary>
     public void ResetSwipeData()
     {
@@ -356,7 +355,7 @@ public class SwipeManager : MonoBehaviour
     private void Start()
     {
         //Init
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < fData.Length; i++)
         {
             fData[i].ResetSwipeData();
         }
@@ -380,7 +379,7 @@ public class SwipeManager : MonoBehaviour
             touchTimeCount -= Time.deltaTime;
             for (int i = 0; i < touchCount; i++)
             {
-                if (touchCount <= 2)
+                if (touchCount <= fData.Length)
                 {
                     fData[i].currentPosition = Input.touches[i].position;
                     switch (Input.touches[i].phase)
